@@ -9,6 +9,7 @@ public class StartMenu : MonoBehaviour
     {
         InGameHUD.SetActive(true);
         gameObject.SetActive(false);
+        creditsOpen = false;
         // Restores time and locks and hides the cursor for mouse look.
         Time.timeScale = 1;
         Cursor.lockState = CursorLockMode.Locked;
@@ -23,12 +24,13 @@ public class StartMenu : MonoBehaviour
 
     private void Update()
     {
-        // Escape hides the credits and clears creditsOpen, the flag FPCamera checks before
-        // quitting.
+        // Escape hides the credits. creditsOpen, the flag FPCamera checks before quitting, tells
+        // whether they were open as the frame began, so the Escape that closes them never quits;
+        // Play clears it, as the hidden menu no longer updates.
+        creditsOpen = credits && credits.activeSelf;
         if (credits && Input.GetKeyDown(KeyCode.Escape))
         {
             credits.SetActive(false);
-            creditsOpen = false;
         }
     }
 }
