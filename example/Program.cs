@@ -13,6 +13,7 @@ public static class Game
 {
     public static GameObject Player, Gui, Hud, Credits;
     public static StartMenu Menu;
+    static readonly string[] Items = { "Siringa", "Pasticche", "Carta Igienica", "Cibo" };
 
     static Gradient RedToGreen() => new Gradient
     {
@@ -32,13 +33,23 @@ public static class Game
     {
         Engine.Clear();
         StartMenu.creditsOpen = false;
+        Inventario.selected = 0;
+        Inventario.manoPrec = null;
         Time.timeScale = 0;
 
         Player = Make("Infermieramentaziona");
+        Player.AddComponent<Rigidbody>().drag = 10;
+        var body = Player.AddComponent<SphereCollider>();
+        body.center = new Vector3(0, 1, 0);
+        body.radius = 0.7f;
+        Player.AddComponent<Movimentazione>();
         var camera = Make("Main Camera", Player, 0, 1.6f);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<FPCamera>().rotationLerp = 10;
+        var hand = Make("Mano", camera);
+        var handAnimator = hand.AddComponent<Animator>();
+        hand.AddComponent<Schifo>();
 
         Gui = Make("GUI");
         var reputation = Gui.AddComponent<Reputation>();
@@ -50,10 +61,30 @@ public static class Game
         reputation.Awesome = Make("Awesome", Gui);
         Hud = Make("InGameHUD", Gui);
         Hud.SetActive(false);
+        var inventory = Hud.AddComponent<Inventario>();
+        inventory.Raccogli = KeyCode.E;
+        inventory.animatorMano = handAnimator;
+        hand.GetComponent<Schifo>().inv = inventory;
+        for (int i = 0; i < 4; i++)
+            Make("Icon", inventory.slot[i] = Make("Slot " + (i + 1), Hud)).AddComponent<Image>().enabled = false;
         Menu = Make("StartMenu", Gui).AddComponent<StartMenu>();
         Menu.InGameHUD = Hud;
         Menu.credits = Credits = Make("Credits", Menu.gameObject);
         Credits.SetActive(false);
+
+        // The items lie at eye height around the player: ahead, right, behind and left.
+        for (byte tipo = 0; tipo < 4; tipo++)
+        {
+            var item = Make(Items[tipo], null, MathF.Sin(tipo * MathF.PI / 2) * 1.2f, 1.5f, MathF.Cos(tipo * MathF.PI / 2) * 1.2f);
+            item.tag = "Item";
+            var oggetto = item.AddComponent<Oggetto>();
+            oggetto.tipo = tipo;
+            oggetto.sprite = new Sprite(Items[tipo]);
+            oggetto.mano = Make("Mano " + Items[tipo], hand);
+            oggetto.mano.SetActive(false);
+            item.AddComponent<SphereCollider>().radius = 0.2f;
+            item.AddComponent<Outline>().enabled = false;
+        }
 
         var ambient = Make("Ambiente");
         ambient.AddComponent<AudioSource>();
@@ -104,6 +135,10 @@ public static class Game
         screen.AppendLine($"reputation {reputation.Reputazionazione} fill {reputation.fillArea.color}"
             + (reputation.USUCK.activeSelf ? " USUCK" : "") + (reputation.Awesome.activeSelf ? " Awesome" : ""));
         screen.AppendLine($"camera pitch {Signed(angles.x):0.0} yaw {Signed(angles.y):0.0} | player at {Player.transform.position}");
+        var slots = Hud.GetComponent<Inventario>().slot.Select(slot => slot.transform.GetChild(0).GetComponent<Image>());
+        screen.AppendLine($"slot {Inventario.selected + 1}:" + string.Concat(slots.Select(icon => $" [{(icon.enabled ? icon.sprite.name : "-")}]"))
+            + $" | hand {(Inventario.manoPrec ? Inventario.manoPrec.name : "-")} {Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0)}"
+            + " | outlined:" + string.Concat(Object.FindObjectsOfType<Outline>().Where(o => o.enabled).Select(o => " " + o.gameObject.name)));
         screen.AppendLine("audio:" + string.Concat(Object.FindObjectsOfType<AudioSource>()
             .Select(a => $" {a.gameObject.name} {(a.clip ? a.clip.name : "-")} x{a.plays};")));
         return screen.ToString();

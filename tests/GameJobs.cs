@@ -71,3 +71,74 @@ public class MenuJobs
         Assert.Equal(2, source.plays);
     }
 }
+
+public class PlayerJobs
+{
+    public PlayerJobs()
+    {
+        Game.Build();
+        Game.Step("1 Play");
+    }
+
+    [Fact]
+    public void MouseLookEasesInTurnsYawFreelyAndClampsPitch()
+    {
+        Game.Step("1 Mouse_X=2");
+        Assert.InRange(Camera.main.transform.localRotation.eulerAngles.y, 0.1f, 1.9f);
+        Game.Step("99 Mouse_X=2 Mouse_Y=2");
+        Assert.Contains("camera pitch -15.0 yaw -160.0 |", Game.Step("50"));
+        Game.Step("99 Mouse_Y=-2");
+        Assert.Contains("camera pitch 15.0 yaw -160.0 |", Game.Step("50"));
+    }
+
+    [Fact]
+    public void WalkingFollowsTheCameraAtThreeUnitsASecondAndSixWithShift()
+    {
+        var player = Game.Player.transform;
+        Game.Step("45 Mouse_X=2");
+        Game.Step("20");
+        Assert.Contains("player at (2.98, 0.00, 0.00)", Game.Step("50 Vertical=1"));
+        Assert.Contains("player at (5.98, 0.00, 0.00)", Game.Step("50 Vertical=1"));
+        Game.Step("50 Vertical=1 LeftShift");
+        float start = player.position.x;
+        Game.Step("50 Vertical=1 LeftShift");
+        Assert.InRange(player.position.x - start, 5.99f, 6.01f);
+        Game.Step("50");
+        start = player.position.x;
+        Game.Step("50");
+        Assert.Equal(start, player.position.x, 0.01f);
+    }
+
+    [Fact]
+    public void KeysAndTheWrappingWheelSelectASlotAndItsHand()
+    {
+        var slots = Game.Hud.GetComponent<Inventario>().slot;
+        Game.Step("1 E");
+        Assert.Contains("slot 3: [Siringa] [-] [-] [-] | hand - ", Game.Step("1 Alpha3"));
+        Assert.Equal(Vector3.one * 1.1f, slots[2].transform.localScale);
+        Assert.Equal(Vector3.one, slots[0].transform.localScale);
+        Assert.Contains("slot 4:", Game.Step("1 Mouse_ScrollWheel=0.1"));
+        Assert.Contains("slot 1: [Siringa] [-] [-] [-] | hand Mano Siringa ", Game.Step("1 Mouse_ScrollWheel=0.1"));
+        Assert.Contains("slot 4:", Game.Step("1 Mouse_ScrollWheel=-0.1"));
+        Assert.Equal(Vector3.one, slots[0].transform.localScale);
+    }
+
+    [Fact]
+    public void LookingAtAnItemWithinReachOutlinesItAndLookingAwayClearsIt()
+    {
+        Assert.EndsWith("outlined: Siringa", Game.Step("1").Split('\n')[3]);
+        Assert.EndsWith("outlined:", Game.Step("20 Mouse_X=2").Split('\n')[3]);
+        Game.Step("25 Mouse_X=2");
+        Assert.EndsWith("outlined: Pasticche", Game.Step("20").Split('\n')[3]);
+        Assert.EndsWith("outlined:", Game.Step("20 Vertical=-1").Split('\n')[3]);
+    }
+
+    [Fact]
+    public void PickingUpFillsTheSelectedSlotAndReplacesWhatItHeld()
+    {
+        Assert.Contains("slot 1: [Siringa] [-] [-] [-] | hand Mano Siringa ", Game.Step("1 E"));
+        Game.Step("45 Mouse_X=2");
+        Assert.Contains("slot 1: [Pasticche] [-] [-] [-] | hand Mano Pasticche ", Game.Step("20 E"));
+        Assert.False(GameObject.Find("Mano Siringa"));
+    }
+}
