@@ -1,11 +1,11 @@
-// The start: does the engine's part for the game's scripts. It builds in code the scene that the game's scene
-// would hold, plays Unity's frame loop at 50 frames a second, feeds keys and mouse from lines of input and prints
-// what the screen would show. Art and sound are blank placeholders: a Sprite or AudioClip is only a name.
+// The start: does the engine's part. It builds the game's scene in code, plays the frame loop, feeds keys and mouse
+// from lines of input and prints what the screen would show. Art and sound are placeholders: only names.
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -28,7 +28,7 @@ public static class Game
         return made;
     }
 
-    // A new scene, as the game starts: time stands still until Play restores it.
+    // A new scene: time stands still until Play.
     public static void Build()
     {
         Engine.Clear();
@@ -49,6 +49,7 @@ public static class Game
         camera.AddComponent<FPCamera>().rotationLerp = 10;
         var hand = Make("Mano", camera);
         var handAnimator = hand.AddComponent<Animator>();
+        handAnimator.events["Attacca"] = "UpdateMano";
         hand.AddComponent<Schifo>();
 
         Gui = Make("GUI");
@@ -64,7 +65,6 @@ public static class Game
         var inventory = Hud.AddComponent<Inventario>();
         inventory.Raccogli = KeyCode.E;
         inventory.animatorMano = handAnimator;
-        hand.GetComponent<Schifo>().inv = inventory;
         for (int i = 0; i < 4; i++)
             Make("Icon", inventory.slot[i] = Make("Slot " + (i + 1), Hud)).AddComponent<Image>().enabled = false;
         Menu = Make("StartMenu", Gui).AddComponent<StartMenu>();
@@ -72,7 +72,7 @@ public static class Game
         Menu.credits = Credits = Make("Credits", Menu.gameObject);
         Credits.SetActive(false);
 
-        // The items lie at eye height around the player: ahead, right, behind and left.
+        // At eye height: ahead, right, behind and left of the player.
         for (byte tipo = 0; tipo < 4; tipo++)
         {
             var item = Make(Items[tipo], null, MathF.Sin(tipo * MathF.PI / 2) * 1.2f, 1.5f, MathF.Cos(tipo * MathF.PI / 2) * 1.2f);
@@ -86,11 +86,72 @@ public static class Game
             item.AddComponent<Outline>().enabled = false;
         }
 
+        // Eight item requests, one to talk and one wish to die.
+        var requests = Make("Richieste");
+        for (int i = 0; i < 10; i++)
+        {
+            var name = i < 8 ? Items[i % 4] : i == 8 ? "Parla" : "Voglio morire";
+            var request = Make("Richiesta " + name, requests).AddComponent<Richiesta>();
+            request.tipiCheCurano[i % 4] = i < 8;
+            request.Parla = i == 8;
+            request.voglioMorire = i == 9;
+            request.sprite = new Sprite(name);
+            request.tempo = 20;
+        }
+        var spawnTarget = Make("SpawnTarget", null, 0, 0, 6);
+        var area = spawnTarget.AddComponent<SphereCollider>();
+        area.isTrigger = true;
+        area.radius = 1;
+        spawnTarget.AddComponent<Trigger>();
+        // The residents' prefabs, under an inactive object, do not run.
+        var prefabs = Make("Prefabs");
+        prefabs.SetActive(false);
+        var spawn = Make("Spawner", null, 0, 0, 12).AddComponent<Spawn>();
+        spawn.delaySpawn = new Vector2(4, 8);
+        spawn.reputation = reputation;
+        spawn.Vecchio = new[] { Resident("Vecchio", prefabs), Resident("Vecchia", prefabs) };
+
         var ambient = Make("Ambiente");
         ambient.AddComponent<AudioSource>();
         var sounds = ambient.AddComponent<PlayRandomAudio>();
-        sounds.clip = Enumerable.Range(1, 4).Select(i => new AudioClip("ambiente " + i)).ToArray();
+        sounds.clip = Clips("ambiente", 4);
         sounds.secondiDelay = 15;
+    }
+
+    static AudioClip[] Clips(string name, int count) => Enumerable.Range(1, count).Select(i => new AudioClip($"{name} {i}")).ToArray();
+
+    static GameObject Resident(string name, GameObject prefabs)
+    {
+        var resident = Make(name, prefabs);
+        resident.tag = "Vecchio";
+        resident.AddComponent<AudioSource>();
+        resident.AddComponent<NavMeshAgent>().speed = 1.5f;
+        var body = resident.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.drag = 5;
+        var shape = resident.AddComponent<SphereCollider>();
+        shape.center = new Vector3(0, 1.2f, 0);
+        shape.radius = 0.6f;
+        resident.AddComponent<Outline>().enabled = false;
+        resident.AddComponent<PuliziaKontatti>().enabled = false;
+        var vecchio = resident.AddComponent<Vecchio>();
+        vecchio.goToSpawnTarget = true;
+        vecchio.camminata = resident.AddComponent<Animator>();
+        var canvas = Make("Canvas", resident, 0, 2.2f);
+        canvas.AddComponent<Canvas>();
+        vecchio.img = Make("Bubble", canvas);
+        vecchio.img.SetActive(false);
+        vecchio.Fumetto = vecchio.img.AddComponent<Image>();
+        vecchio.Tempo = Make("Tempo", vecchio.img).AddComponent<Image>();
+        vecchio.voglioMorire = Clips("voglio morire", 3);
+        vecchio.requests = Clips("richiesta", 3);
+        vecchio.satisfaction = Clips("grazie", 3);
+        vecchio.random = Clips("frase", 9);
+        vecchio.tempoRandomRichieste = new Vector2(5, 10);
+        vecchio.changeDestinationTimeRandom = new Vector2(3, 6);
+        vecchio.maxDistanceRandomTarget = 5;
+        vecchio.colore = RedToGreen();
+        return resident;
     }
 
     // One line of input, "N token ...": N frames with those inputs.
@@ -105,8 +166,7 @@ public static class Game
             var axis = token.Split('=');
             if (token == "Play" || token == "Credits")
             {
-                if (Menu.gameObject.activeInHierarchy && token == "Play") Menu.Play();
-                else if (Menu.gameObject.activeInHierarchy) Menu.Credits();
+                if (Menu.gameObject.activeInHierarchy) (token == "Play" ? (Action)Menu.Play : Menu.Credits)();
             }
             else if (axis.Length == 2)
                 Input.axes[axis[0].Replace('_', ' ')] = float.Parse(axis[1], CultureInfo.InvariantCulture);
@@ -139,6 +199,9 @@ public static class Game
         screen.AppendLine($"slot {Inventario.selected + 1}:" + string.Concat(slots.Select(icon => $" [{(icon.enabled ? icon.sprite.name : "-")}]"))
             + $" | hand {(Inventario.manoPrec ? Inventario.manoPrec.name : "-")} {Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0)}"
             + " | outlined:" + string.Concat(Object.FindObjectsOfType<Outline>().Where(o => o.enabled).Select(o => " " + o.gameObject.name)));
+        foreach (var vecchio in Object.FindObjectsOfType<Vecchio>())
+            screen.AppendLine($"{vecchio.gameObject.name} at {vecchio.transform.position} {(vecchio.goToSpawnTarget ? "to SpawnTarget" : "wandering")}"
+                + (vecchio.GetCurrenteRequest() ? $", request {vecchio.Fumetto.sprite.name} {(vecchio.Tempo.enabled ? $"{vecchio.Tempo.fillAmount:0.00}" : "")}" : ""));
         screen.AppendLine("audio:" + string.Concat(Object.FindObjectsOfType<AudioSource>()
             .Select(a => $" {a.gameObject.name} {(a.clip ? a.clip.name : "-")} x{a.plays};")));
         return screen.ToString();
@@ -153,7 +216,7 @@ public static class Game
             try { Console.Write(Step(line)); }
             catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
             {
-                Console.WriteLine("? a line is \"N token ...\": " + e.Message);
+                Console.WriteLine("? " + e.Message);
             }
             if (Application.hasQuit)
             {

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: time, input, the application, camera, animation, sound, art and the inspector's
-// attributes. The start (example/) feeds the input and reads what these hold.
+// Stand-in for the Unity engine: time, input, application, camera, animation, sound, art and attributes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,12 +12,12 @@ namespace UnityEngine
         public static float smoothDeltaTime => deltaTime;
     }
 
-    public enum KeyCode { None, Escape, Alpha1, Alpha2, Alpha3, Alpha4, E, LeftShift, Mouse0 }
+    public enum KeyCode { Escape, Alpha1, Alpha2, Alpha3, Alpha4, E, LeftShift, Mouse0 }
 
     public static class Input
     {
-        public static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
-        public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static readonly HashSet<KeyCode> pressed = new(), held = new();
+        public static readonly Dictionary<string, float> axes = new();
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetMouseButtonDown(int button) => pressed.Contains(KeyCode.Mouse0 + button);
@@ -47,15 +46,9 @@ namespace UnityEngine
 
     public class Canvas : Behaviour { }
 
-    public class Sprite : Object
-    {
-        public Sprite(string name) => this.name = name;
-    }
+    public class Sprite : Object { public Sprite(string name) => this.name = name; }
 
-    public class AudioClip : Object
-    {
-        public AudioClip(string name) => this.name = name;
-    }
+    public class AudioClip : Object { public AudioClip(string name) => this.name = name; }
 
     public class AudioSource : Behaviour
     {
@@ -64,10 +57,10 @@ namespace UnityEngine
         public void Play() => plays++;
     }
 
-    // A state's clip lasts clipLength seconds; events names the method that a state's animation event calls.
+    // Each clip lasts clipLength seconds; events names the method that a state's animation event calls.
     public class Animator : Behaviour
     {
-        public Dictionary<string, string> events = new Dictionary<string, string>();
+        public Dictionary<string, string> events = new();
         public float clipLength = 0.5f;
         string state = "";
         float end;
@@ -92,15 +85,9 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     public class HideInInspector : Attribute { }
 }

@@ -65,8 +65,8 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public float r, g, b;
+        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
         public override string ToString() => $"#{(int)(r * 255):X2}{(int)(g * 255):X2}{(int)(b * 255):X2}";
     }
 
@@ -79,18 +79,19 @@ namespace UnityEngine
 
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
+        public GradientColorKey[] colorKeys;
 
-        // Blends the two keys around time; before the first key or after the last, that key's colour.
+        // Blends the two keys around time; past either end, that end's colour.
         public Color Evaluate(float time)
         {
-            var keys = colorKeys;
-            int i = 0;
-            while (i < keys.Length - 1 && keys[i + 1].time < time) i++;
-            if (i == keys.Length - 1 || time <= keys[i].time) return keys[i].color;
-            float t = (time - keys[i].time) / (keys[i + 1].time - keys[i].time);
-            Color a = keys[i].color, b = keys[i + 1].color;
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+            for (int i = 1; i < colorKeys.Length; i++)
+                if (time <= colorKeys[i].time)
+                {
+                    Color a = colorKeys[i - 1].color, b = colorKeys[i].color;
+                    float t = Mathf.Clamp((time - colorKeys[i - 1].time) / (colorKeys[i].time - colorKeys[i - 1].time), 0, 1);
+                    return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t);
+                }
+            return colorKeys[colorKeys.Length - 1].color;
         }
     }
 

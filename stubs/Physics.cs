@@ -22,12 +22,12 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1, drag;
+        public float drag;
         public bool isKinematic, useGravity = true;
 
-        // The force changes the velocity at once; the body moves in the fixed step.
+        // Changes the velocity (of a mass of 1) at once; the body moves in the fixed step.
         public void AddForce(Vector3 force, ForceMode mode) =>
-            velocity += mode == ForceMode.Impulse ? force * (1 / mass) : force * Time.fixedDeltaTime;
+            velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
 
         internal void Step()
         {
@@ -47,7 +47,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static HashSet<(Collider, Collider)> touching = new();
 
         static List<SphereCollider> Colliders() => Object.FindObjectsOfType<SphereCollider>().ToList();
 
@@ -70,7 +70,7 @@ namespace UnityEngine
             return hitInfo.transform != null;
         }
 
-        // The fixed step: bodies move, then each trigger hears OnTriggerEnter from the colliders that entered it.
+        // Bodies move, then each trigger hears OnTriggerEnter from the colliders that entered it.
         internal static void Simulate()
         {
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())

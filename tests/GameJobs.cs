@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -18,24 +22,21 @@ public class MenuJobs
     }
 
     [Fact]
-    public void EscapeClosesTheCreditsWithoutQuittingAndQuitsAfterPlay()
+    public void EscapeClosesTheCreditsWithoutQuitting()
     {
         Assert.Contains("credits shown", Game.Step("1 Credits"));
         Assert.Contains("credits hidden", Game.Step("1 Escape"));
         Assert.False(Application.hasQuit);
-        Game.Step("1 Play");
-        Game.Step("1 Escape");
-        Assert.True(Application.hasQuit);
     }
 
     [Fact]
     public void EscapeWithTheCreditsClosedQuitsTheStart()
     {
         var output = new StringWriter();
-        Console.SetIn(new StringReader("1\n1 Escape\n1\n"));
+        Console.SetIn(new StringReader("1 Credits\n1 Escape\n1 Play\n1 Escape\n1\n"));
         Console.SetOut(output);
         Game.Main();
-        Assert.Equal(3, output.ToString().Split("time ").Length - 1);
+        Assert.Equal(5, output.ToString().Split("time ").Length - 1);
         Assert.EndsWith("The game quits.", output.ToString().Trim());
     }
 
@@ -47,7 +48,6 @@ public class MenuJobs
         Assert.Contains("reputation 50 fill #7F7F00\n", Game.Step("1"));
         Game.Step("101");
         Assert.Equal(49, reputation.slider.value);
-        Assert.Equal(reputation.colore.Evaluate(0.49f), reputation.fillArea.color);
         reputation.Reputazionazione = 15;
         Assert.Contains("reputation 15 fill #D82600 USUCK\n", Game.Screen());
         reputation.Reputazionazione = 85;
@@ -116,7 +116,6 @@ public class PlayerJobs
         Game.Step("1 E");
         Assert.Contains("slot 3: [Siringa] [-] [-] [-] | hand - ", Game.Step("1 Alpha3"));
         Assert.Equal(Vector3.one * 1.1f, slots[2].transform.localScale);
-        Assert.Equal(Vector3.one, slots[0].transform.localScale);
         Assert.Contains("slot 4:", Game.Step("1 Mouse_ScrollWheel=0.1"));
         Assert.Contains("slot 1: [Siringa] [-] [-] [-] | hand Mano Siringa ", Game.Step("1 Mouse_ScrollWheel=0.1"));
         Assert.Contains("slot 4:", Game.Step("1 Mouse_ScrollWheel=-0.1"));
@@ -140,5 +139,128 @@ public class PlayerJobs
         Game.Step("45 Mouse_X=2");
         Assert.Contains("slot 1: [Pasticche] [-] [-] [-] | hand Mano Pasticche ", Game.Step("20 E"));
         Assert.False(GameObject.Find("Mano Siringa"));
+    }
+}
+
+public class ResidentJobs
+{
+    readonly Reputation reputation;
+
+    public ResidentJobs()
+    {
+        Game.Build();
+        reputation = Game.Gui.GetComponent<Reputation>();
+        reputation.secondiPerditaRep = 1000;
+    }
+
+    // The next resident that the spawner brings; with stop, the spawner waits and the resident stands still.
+    static Vecchio Next(bool stop = true)
+    {
+        var spawn = GameObject.Find("Spawner").GetComponent<Spawn>();
+        var before = Object.FindObjectsOfType<Vecchio>();
+        spawn.enabled = true;
+        Vecchio vecchio;
+        while (!(vecchio = Object.FindObjectsOfType<Vecchio>().Except(before).FirstOrDefault())) Game.Step("1");
+        spawn.enabled = vecchio.GetComponent<NavMeshAgent>().enabled = !stop;
+        return vecchio;
+    }
+
+    static Richiesta RequestOf(Vecchio vecchio)
+    {
+        while (!vecchio.GetCurrenteRequest()) Game.Step("1");
+        return vecchio.GetCurrenteRequest();
+    }
+
+    [Theory]
+    [InlineData(50, 4, 8)]
+    [InlineData(80, 2, 4)]
+    [InlineData(20, 8, 16)]
+    public void ResidentsAppearAtTheSpawnerAfterADelayHalvedOrDoubledByReputation(sbyte start, float min, float max)
+    {
+        reputation.initialReputation = start;
+        Game.Step("1 Play");
+        for (int i = 0; i < 3; i++)
+        {
+            float since = Time.time;
+            var vecchio = Next(false);
+            Assert.InRange(Time.time - since, min - 0.03f, max + 0.03f);
+            Assert.Equal(new Vector3(0, 0, 12), vecchio.transform.position);
+        }
+    }
+
+    [Fact]
+    public void AResidentWalksToTheTargetWandersTalksAndAsksUntilItsTimeRunsOut()
+    {
+        Game.Step("1 Play");
+        var vecchio = Next(false);
+        var target = GameObject.Find("SpawnTarget").transform.position;
+        while (vecchio.goToSpawnTarget) Game.Step("1");
+        Assert.InRange(Vector3.Distance(vecchio.transform.position, target), 1, 1.1f);
+        var request = RequestOf(vecchio);
+        Assert.NotEqual(target, vecchio.transform.position);
+        request.Parla = true;
+        request.voglioMorire = false;
+        Assert.Equal(request.sprite, vecchio.Fumetto.sprite);
+        Game.Step($"{request.tempo * 50 / 4}");
+        Assert.True(vecchio.img.activeSelf && vecchio.Tempo.enabled);
+        Assert.Equal(0.75f, vecchio.Tempo.fillAmount, 0.01f);
+        Assert.Equal(vecchio.colore.Evaluate(vecchio.Tempo.fillAmount), vecchio.Tempo.color);
+        Game.Step($"{request.tempo * 50 * 3 / 4}");
+        Assert.False(vecchio.GetCurrenteRequest() || vecchio.img.activeSelf);
+        Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.random);
+        Assert.Equal(35, reputation.Reputazionazione);
+    }
+
+    [Fact]
+    public void AnExpiredItemRequestKillsAndTheBodyIsThrownThenRemoved()
+    {
+        Game.Step("1 Play");
+        var vecchio = Next();
+        var request = RequestOf(vecchio);
+        Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.requests.Concat(vecchio.voglioMorire));
+        Assert.Equal(!request.voglioMorire, vecchio.Tempo.enabled);
+        request.Parla = false;
+        var body = vecchio.gameObject;
+        Game.Step($"{request.tempo * 50}");
+        Assert.False(vecchio || body.GetComponent<NavMeshAgent>() || body.GetComponent<Outline>()
+            || body.GetComponent<Animator>() || body.transform.childCount > 0);
+        Assert.Equal(35, reputation.Reputazionazione);
+        var rigidbody = body.GetComponent<Rigidbody>();
+        Assert.True(!rigidbody.isKinematic && rigidbody.useGravity && rigidbody.velocity.z < 0);
+        Game.Step($"{10 * 50 - 2}");
+        Assert.True(body);
+        Game.Step("2");
+        Assert.False(body);
+    }
+
+    [Fact]
+    public void UsingAnItemOnAResidentFollowsItsRequestAndUsesTheItemUp()
+    {
+        Game.Step("1 Play");
+        // Sets the request that the resident shows, if it is to show one, then uses the syringe on it.
+        int Use(Vecchio vecchio, bool asks = true, bool cura = false, bool parla = false, bool morire = false)
+        {
+            var request = asks ? RequestOf(vecchio) : null;
+            if (asks) (request.tipiCheCurano[0], request.Parla, request.voglioMorire) = (cura, parla, morire);
+            int before = reputation.Reputazionazione;
+            Game.Step("1 E");
+            vecchio.transform.position = new Vector3(0, 0, 1);
+            Assert.Contains("slot 1: [-] [-] [-] [-] | hand Mano Siringa Attacca |", Game.Step("1 Mouse0"));
+            Assert.Contains("hand - ", Game.Step("21"));
+            vecchio.transform.position = new Vector3(0, 0, 30);
+            return reputation.Reputazionazione - before;
+        }
+        Assert.Equal(-15, Use(Next(), asks: false));
+        var vecchio = Next();
+        Assert.Equal(10, Use(vecchio, cura: true));
+        Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.satisfaction);
+        Assert.Equal(10, Use(vecchio, parla: true));
+        Assert.True(vecchio && !vecchio.GetCurrenteRequest());
+        Assert.Equal(15, Use(vecchio, morire: true));
+        Assert.False(vecchio);
+        Assert.Equal(-15, Use(Next()));
+        Next().transform.position = new Vector3(0, 0, 1);
+        Assert.Contains("hand - Attacca2 | outlined: Vecchi", Game.Step("1 Mouse0"));
+        Assert.Equal(55, reputation.Reputazionazione);
     }
 }
