@@ -159,16 +159,22 @@ public class ResidentJobs
         var spawn = GameObject.Find("Spawner").GetComponent<Spawn>();
         var before = Object.FindObjectsOfType<Vecchio>();
         spawn.enabled = true;
-        Vecchio vecchio;
-        while (!(vecchio = Object.FindObjectsOfType<Vecchio>().Except(before).FirstOrDefault())) Game.Step("1");
+        Vecchio vecchio = null;
+        Until(() => vecchio = Object.FindObjectsOfType<Vecchio>().Except(before).FirstOrDefault());
         spawn.enabled = vecchio.GetComponent<NavMeshAgent>().enabled = !stop;
         return vecchio;
     }
 
     static Richiesta RequestOf(Vecchio vecchio)
     {
-        while (!vecchio.GetCurrenteRequest()) Game.Step("1");
+        Until(() => vecchio.GetCurrenteRequest());
         return vecchio.GetCurrenteRequest();
+    }
+
+    static void Until(Func<bool> done)
+    {
+        for (int frame = 0; !done(); frame++, Game.Step("1"))
+            Assert.True(frame < 1500, "nothing happened in 30 s");
     }
 
     [Theory]
@@ -194,7 +200,7 @@ public class ResidentJobs
         Game.Step("1 Play");
         var vecchio = Next(false);
         var target = GameObject.Find("SpawnTarget").transform.position;
-        while (vecchio.goToSpawnTarget) Game.Step("1");
+        Until(() => !vecchio.goToSpawnTarget);
         Assert.InRange(Vector3.Distance(vecchio.transform.position, target), 1, 1.1f);
         var request = RequestOf(vecchio);
         Assert.NotEqual(target, vecchio.transform.position);
