@@ -57,18 +57,17 @@ namespace UnityEngine
         public void Play() => plays++;
     }
 
-    // Each clip lasts clipLength seconds; events names the method that a state's animation event calls.
+    // Each clip lasts 0.5 s; events names the method that a state's animation event calls.
     public class Animator : Behaviour
     {
         public Dictionary<string, string> events = new();
-        public float clipLength = 0.5f;
         string state = "";
         float end;
 
         public void Play(string stateName)
         {
             state = stateName;
-            end = Time.time + clipLength;
+            end = Time.time + 0.5f;
             if (events.TryGetValue(stateName, out var method))
                 gameObject.Send(method);
         }

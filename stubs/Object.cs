@@ -26,8 +26,8 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-        // A clone with the original's components and children: their public fields are copied, and references
-        // to parts of the original point at the clone's parts.
+        // A clone with the original's components and children, public fields copied; references to parts of
+        // the original point at the clone's parts.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             var parts = new Dictionary<Object, Object>();
@@ -233,7 +233,6 @@ namespace UnityEngine
             foreach (var g in GameObject.all.ToList()) g.Remove();
             routines.Clear();
             Time.time = 0;
-            Time.timeScale = 1;
             Input.Clear();
             Application.hasQuit = false;
             Cursor.lockState = CursorLockMode.None;
