@@ -9,7 +9,7 @@ public class Vecchio : MonoBehaviour
 
     public AudioClip[] voglioMorire = new AudioClip[3], requests = new AudioClip[3], satisfaction = new AudioClip[3], random = new AudioClip[9];
 
-    private Richiesta[] richieste=new Richiesta[10];
+    private Richiesta[] richieste;
 
     public bool goToSpawnTarget;
 
@@ -60,8 +60,8 @@ public class Vecchio : MonoBehaviour
         reputation = GameObject .Find("GUI").GetComponent<Reputation>();
         target= GameObject.Find("Infermieramentaziona").transform;
         Transform boh = GameObject.Find("Richieste").transform;
-        // Fills slots in child order; more than 10 children under Richieste would overflow the
-        // array, and fewer leave null slots that NewRichiesta can still pick.
+        // One slot per child of Richieste, so NewRichiesta picks no empty one.
+        richieste = new Richiesta[boh.childCount];
         for(byte i=0, cont=(byte)boh.childCount; i < cont; i++)
         {
             richieste[i] = boh.GetChild(i).GetComponent<Richiesta>();

@@ -242,6 +242,9 @@ public class ResidentJobs
     [Fact]
     public void UsingAnItemOnAResidentFollowsItsRequestAndUsesTheItemUp()
     {
+        // Only one request is left.
+        var requests = GameObject.Find("Richieste").transform;
+        for (int i = 1; i < requests.childCount; i++) Object.Destroy(requests.GetChild(i).gameObject);
         Game.Step("1 Play");
         // Sets the request that the resident shows, if it is to show one, then uses the syringe on it.
         int Use(Vecchio vecchio, bool asks = true, bool cura = false, bool parla = false, bool morire = false)
