@@ -192,7 +192,7 @@ public static class Game
         var angles = Camera.main.transform.localRotation.eulerAngles;
         screen.AppendLine($"time {Time.time:0.00}s x{Time.timeScale} | menu {Shown(Menu.gameObject)} | credits {Shown(Credits)}"
             + $" | HUD {Shown(Hud)} | cursor {Cursor.lockState}, {(Cursor.visible ? "visible" : "hidden")}");
-        screen.AppendLine($"reputation {reputation.Reputazionazione} fill {reputation.fillArea.color}"
+        screen.AppendLine($"reputation {reputation.Reputazione} fill {reputation.fillArea.color}"
             + (reputation.USUCK.activeSelf ? " USUCK" : "") + (reputation.Awesome.activeSelf ? " Awesome" : ""));
         screen.AppendLine($"camera pitch {Signed(angles.x):0.0} yaw {Signed(angles.y):0.0} | player at {Player.transform.position}");
         var slots = Hud.GetComponent<Inventario>().slot.Select(slot => slot.transform.GetChild(0).GetComponent<Image>());

@@ -5,7 +5,7 @@ public class Reputation : MonoBehaviour
 {
     public float secondiPerditaRep = 2;
     private sbyte reputation;
-    public sbyte Reputazionazione
+    public sbyte Reputazione
     {
         get { return reputation; }
         set 
@@ -50,7 +50,7 @@ public class Reputation : MonoBehaviour
     void Start()
     {
         // Going through the setter makes the slider, colour and banners match the starting value.
-        Reputazionazione = initialReputation;
+        Reputazione = initialReputation;
     }
 
     void Update()
@@ -61,7 +61,7 @@ public class Reputation : MonoBehaviour
         if(timer >= secondiPerditaRep)
         {
             timer = 0f;
-            Reputazionazione--;
+            Reputazione--;
         }
     }
 }

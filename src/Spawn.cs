@@ -29,9 +29,9 @@ public class Spawn : MonoBehaviour
         randomSpawnTime = Random.Range(delaySpawn.x, delaySpawn.y);
         // At 75 or above the wait is halved, at 25 or below it is doubled; with delaySpawn (4, 8)
         // that gives 2 to 4 seconds or 8 to 16.
-        if (reputation.Reputazionazione >= 75)
+        if (reputation.Reputazione >= 75)
             return randomSpawnTime / 2;
-        else if (reputation.Reputazionazione <= 25)
+        else if (reputation.Reputazione <= 25)
             return randomSpawnTime * 2;
         else
             return randomSpawnTime;

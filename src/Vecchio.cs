@@ -200,7 +200,7 @@ public class Vecchio : MonoBehaviour
         randTimerRichiesta = Random.Range(tempoRandomRichieste.x, tempoRandomRichieste.y);
         img.SetActive(false);
         Fumetto.sprite = null;
-        reputation.Reputazionazione += punti;
+        reputation.Reputazione += punti;
     }
 
     /// <summary>
@@ -212,7 +212,7 @@ public class Vecchio : MonoBehaviour
         PuliziaKontatti lastScript = GetComponent<PuliziaKontatti>();
         lastScript.enabled = true;
         lastScript.durataCadavere = durataCadavere;
-        reputation.Reputazionazione += punti;
+        reputation.Reputazione += punti;
 
 
         Destroy(GetComponent<NavMeshAgent>());

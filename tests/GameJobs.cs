@@ -48,15 +48,15 @@ public class MenuJobs
         Assert.Contains("reputation 50 fill #7F7F00\n", Game.Step("1"));
         Game.Step("101");
         Assert.Equal(49, reputation.slider.value);
-        reputation.Reputazionazione = 15;
+        reputation.Reputazione = 15;
         Assert.Contains("reputation 15 fill #D82600 USUCK\n", Game.Screen());
-        reputation.Reputazionazione = 85;
+        reputation.Reputazione = 85;
         Assert.Contains(" Awesome\n", Game.Screen());
-        reputation.Reputazionazione += 20;
-        Assert.Equal(100, reputation.Reputazionazione);
-        reputation.Reputazionazione = 0;
+        reputation.Reputazione += 20;
+        Assert.Equal(100, reputation.Reputazione);
+        reputation.Reputazione = 0;
         Game.Step("101");
-        Assert.Equal(0, reputation.Reputazionazione);
+        Assert.Equal(0, reputation.Reputazione);
     }
 
     [Fact]
@@ -214,7 +214,7 @@ public class ResidentJobs
         Game.Step($"{request.tempo * 50 * 3 / 4}");
         Assert.False(vecchio.GetCurrenteRequest() || vecchio.img.activeSelf);
         Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.random);
-        Assert.Equal(35, reputation.Reputazionazione);
+        Assert.Equal(35, reputation.Reputazione);
     }
 
     [Fact]
@@ -230,7 +230,7 @@ public class ResidentJobs
         Game.Step($"{request.tempo * 50}");
         Assert.False(vecchio || body.GetComponent<NavMeshAgent>() || body.GetComponent<Outline>()
             || body.GetComponent<Animator>() || body.transform.childCount > 0);
-        Assert.Equal(35, reputation.Reputazionazione);
+        Assert.Equal(35, reputation.Reputazione);
         var rigidbody = body.GetComponent<Rigidbody>();
         Assert.True(!rigidbody.isKinematic && rigidbody.useGravity && rigidbody.velocity.z < 0);
         Game.Step($"{10 * 50 - 2}");
@@ -251,13 +251,13 @@ public class ResidentJobs
         {
             var request = asks ? RequestOf(vecchio) : null;
             if (asks) (request.tipiCheCurano[0], request.Parla, request.voglioMorire) = (cura, parla, morire);
-            int before = reputation.Reputazionazione;
+            int before = reputation.Reputazione;
             Game.Step("1 E");
             vecchio.transform.position = new Vector3(0, 0, 1);
             Assert.Contains("slot 1: [-] [-] [-] [-] | hand Mano Siringa Attacca |", Game.Step("1 Mouse0"));
             Assert.Contains("hand - ", Game.Step("21"));
             vecchio.transform.position = new Vector3(0, 0, 30);
-            return reputation.Reputazionazione - before;
+            return reputation.Reputazione - before;
         }
         Assert.Equal(-15, Use(Next(), asks: false));
         var vecchio = Next();
@@ -270,6 +270,6 @@ public class ResidentJobs
         Assert.Equal(-15, Use(Next()));
         Next().transform.position = new Vector3(0, 0, 1);
         Assert.Contains("hand - Attacca2 | outlined: Vecchi", Game.Step("1 Mouse0"));
-        Assert.Equal(55, reputation.Reputazionazione);
+        Assert.Equal(55, reputation.Reputazione);
     }
 }
