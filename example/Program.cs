@@ -201,7 +201,7 @@ public static class Game
             + " | outlined:" + string.Concat(Object.FindObjectsOfType<Outline>().Where(o => o.enabled).Select(o => " " + o.gameObject.name)));
         foreach (var vecchio in Object.FindObjectsOfType<Vecchio>())
             screen.AppendLine($"{vecchio.gameObject.name} at {vecchio.transform.position} {(vecchio.goToSpawnTarget ? "to SpawnTarget" : "wandering")}"
-                + (vecchio.GetCurrenteRequest() ? $", request {vecchio.Fumetto.sprite.name} {(vecchio.Tempo.enabled ? $"{vecchio.Tempo.fillAmount:0.00}" : "")}" : ""));
+                + (vecchio.GetCurrentRequest() ? $", request {vecchio.Fumetto.sprite.name} {(vecchio.Tempo.enabled ? $"{vecchio.Tempo.fillAmount:0.00}" : "")}" : ""));
         screen.AppendLine("audio:" + string.Concat(Object.FindObjectsOfType<AudioSource>()
             .Select(a => $" {a.gameObject.name} {(a.clip ? a.clip.name : "-")} x{a.plays};")));
         return screen.ToString();

@@ -113,7 +113,7 @@ public class Inventario : MonoBehaviour
                     Animazione = true;
                     // No request gives Muori(-15), a wish to die gives Muori(15), talking or a
                     // matching item gives satisfaction plus 10, anything else gives Muori(-15).
-                    Richiesta richiesta = vecchio.GetCurrenteRequest();
+                    Richiesta richiesta = vecchio.GetCurrentRequest();
                     if(richiesta == null)
                         vecchio.Muori(-15, false);
                     else if (richiesta.voglioMorire)

@@ -59,12 +59,12 @@ public class Vecchio : MonoBehaviour
         randTimerRichiesta = Random.Range(tempoRandomRichieste.x, tempoRandomRichieste.y);
         reputation = GameObject .Find("GUI").GetComponent<Reputation>();
         target= GameObject.Find("Infermieramentaziona").transform;
-        Transform boh = GameObject.Find("Richieste").transform;
+        Transform richiesteParent = GameObject.Find("Richieste").transform;
         // One slot per child of Richieste, so NewRichiesta picks no empty one.
-        richieste = new Richiesta[boh.childCount];
-        for(byte i=0, cont=(byte)boh.childCount; i < cont; i++)
+        richieste = new Richiesta[richiesteParent.childCount];
+        for(byte i=0, cont=(byte)richiesteParent.childCount; i < cont; i++)
         {
-            richieste[i] = boh.GetChild(i).GetComponent<Richiesta>();
+            richieste[i] = richiesteParent.GetChild(i).GetComponent<Richiesta>();
         }
     }
 
@@ -184,7 +184,7 @@ public class Vecchio : MonoBehaviour
         srcAudio.Play();
     }
 
-    public Richiesta GetCurrenteRequest()
+    public Richiesta GetCurrentRequest()
     {
         return randomRichiesta;
     }

@@ -167,8 +167,8 @@ public class ResidentJobs
 
     static Richiesta RequestOf(Vecchio vecchio)
     {
-        Until(() => vecchio.GetCurrenteRequest());
-        return vecchio.GetCurrenteRequest();
+        Until(() => vecchio.GetCurrentRequest());
+        return vecchio.GetCurrentRequest();
     }
 
     static void Until(Func<bool> done)
@@ -212,7 +212,7 @@ public class ResidentJobs
         Assert.Equal(0.75f, vecchio.Tempo.fillAmount, 0.01f);
         Assert.Equal(vecchio.colore.Evaluate(vecchio.Tempo.fillAmount), vecchio.Tempo.color);
         Game.Step($"{request.tempo * 50 * 3 / 4}");
-        Assert.False(vecchio.GetCurrenteRequest() || vecchio.img.activeSelf);
+        Assert.False(vecchio.GetCurrentRequest() || vecchio.img.activeSelf);
         Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.random);
         Assert.Equal(35, reputation.Reputazione);
     }
@@ -264,7 +264,7 @@ public class ResidentJobs
         Assert.Equal(10, Use(vecchio, cura: true));
         Assert.Contains(vecchio.GetComponent<AudioSource>().clip, vecchio.satisfaction);
         Assert.Equal(10, Use(vecchio, parla: true));
-        Assert.True(vecchio && !vecchio.GetCurrenteRequest());
+        Assert.True(vecchio && !vecchio.GetCurrentRequest());
         Assert.Equal(15, Use(vecchio, morire: true));
         Assert.False(vecchio);
         Assert.Equal(-15, Use(Next()));
