@@ -18,7 +18,7 @@ public class Reputation : MonoBehaviour
             if(fillArea != null)
             {
                 fillArea.enabled = false;
-                fillArea.color = colore.Evaluate((float)reputation / 100f);
+                fillArea.color = colore.Evaluate(reputation / 100f);
                 fillArea.enabled = true;
             }
 
